@@ -1,0 +1,15 @@
+using System;
+using System.Windows.Forms;
+
+using Microsoft.DirectX;
+using Microsoft.DirectX.Direct3D;
+
+using WPFC.Interfaces;
+
+/// <summary>
+/// Music categories for game states such as menu and action.
+/// </summary>
+internal enum
+	EMusicAffiliation {
+	        Menu, Action, NoAction, Win, Lose, Credits
+}
