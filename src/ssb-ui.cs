@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
 
-using WPFC.Interfaces;
 
 /// <summary>
 /// Music categories for game states such as menu and action.

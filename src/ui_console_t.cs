@@ -3,7 +3,6 @@ using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
 
-using WPFC.Interfaces;
 
 public class ui_console_t : ui_building_block_t
 {
