@@ -123,7 +123,7 @@ public class ui_jobs
 	public void edges_scroll_and_the_field_stops_it()
 	{
 		start_game();
-		foreach (var edge in new[] { Tuple.Create(5, 300, "SCROLL_LEFT"), Tuple.Create(1020, 300, "SCROLL_RIGHT"),
+		foreach (var edge in new[] { Tuple.Create(12, 300, "SCROLL_LEFT"), Tuple.Create(1020, 300, "SCROLL_RIGHT"),
 			Tuple.Create(350, 765, "SCROLL_DOWN"), Tuple.Create(500, 8, "SCROLL_UP") })
 		{
 			// The top edge lies under the bar, which hands its moves on to the root window.
@@ -196,6 +196,7 @@ public class ui_jobs
 		type_line("set music_volume=150");
 		type_line("show music_volume");
 		Assert.EndsWith("\n100\n", console_output());
+		Assert.Equal(100, typeof(ui).Assembly.GetType("SoundEngine").GetMethod("GetMusicVolume").Invoke(null, null));
 		type_line("set music_volume=loud");
 		Assert.Contains("ERROR: Invalid value string!", console_output());
 		type_line("show music_volume");
