@@ -279,11 +279,11 @@ class SoundEngine
 
 
     /// <summary>
-    /// Returns realtime FFT data (normal type)
+    /// Returns realtime FFT data (normal type), a native array of total bytes to copy with
+    /// Marshal.Copy
     /// </summary>
     [DllImport("SoundEngine.dll", CallingConvention = CallingConvention.StdCall)]
-    [return: MarshalAs(UnmanagedType.LPArray, SizeConst = 8)]
-    public static extern byte[] GetFFTData(ref int total);
+    public static extern IntPtr GetFFTData(ref int total);
 
     /// <summary>
     /// Returns realtime FFT data (string delimited "-" type)

@@ -75,18 +75,18 @@ public class sprite_t : ui_graphic_t
     public void set_position_left_corner(float x, float y)
     {
         // pos holds the centre, because draw uses center as the pivot;
-        // get_position_left_corner_x/y therefore return the centre too.
+        // get_position_left_corner_x/y take center off again.
         pos = new Vector3(x + center.X, y + center.Y, 0);
     }
 
     public float get_position_left_corner_x()
     {
-        return pos.X;
+        return pos.X - center.X;
     }
 
     public float get_position_left_corner_y()
     {
-        return pos.Y;
+        return pos.Y - center.Y;
     }
 
     public void scale(float x_factor, float y_factor)

@@ -888,10 +888,10 @@ public sealed class ui{
 					text,
 					draw_fmt,
 					c);
-			// Simplifies to X = width - text width - margin, as long as width was computed from
-			// the same X: with width 400 and text 120 wide, margin 5, X ends at 275 in absolute
-			// terms minus the start offset.
-			out_rect.X += (out_rect.Width - (text_rect.Width + out_rect.X + margin));
+			// Simplifies to X = window's root X + width - text width - margin, and width is
+			// already less x, so x insets the text from the right edge: with width 400 and text
+			// 120 wide, margin 5, x 0, X ends at 275 right of the window's root X.
+			out_rect.X += (out_rect.Width - (text_rect.Width + out_rect.X - wnd_root_x + margin));
 			out_rect.Y += margin;
 			break;
 		case text_align_e.CENTER:

@@ -75,14 +75,14 @@ public class ui_geo_graphic_t : ui_graphic_t
 				num_sym_lines = 0;
 				break;
 			case symbol_e.PLUS:
-				num_sym_lines = 4;
+				num_sym_lines = 2;
 				sym_verts[0].Position = new Vector4(x + hp8,             y + hp2, -0.5f, 1.0f);
 				sym_verts[1].Position = new Vector4(x + width - hp8,     y + hp2, -0.5f, 1.0f);
 				sym_verts[2].Position = new Vector4(x + wp2,             y + wp8, -0.5f, 1.0f);
 				sym_verts[3].Position = new Vector4(x + wp2, y + height - hp8, -0.5f, 1.0f);
 				break;
 			case symbol_e.MINUS:
-				num_sym_lines = 2;
+				num_sym_lines = 1;
 				sym_verts[0].Position = new Vector4(x + hp8,         y + hp2, -0.5f, 1.0f);
 				sym_verts[1].Position = new Vector4(x + width - hp8, y + hp2, -0.5f, 1.0f);
 				break;

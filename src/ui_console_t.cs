@@ -90,9 +90,8 @@ public class ui_console_t : ui_building_block_t
   {
     this.ui_sys = ui_sys;
     int wnd_width = width;
-    // Integer division runs first, so the height is floored to whole hundreds before scaling: 768
-    // gives 7 * 65 = 455, not 499, and any height under 100 gives 0.
-    int wnd_height = height / 100 * cover_percent;
+    // Scaling runs before the integer division: 768 gives 768 * 65 / 100 = 499.
+    int wnd_height = height * cover_percent / 100;
     ui_geo_graphic_t frame =
       new ui_geo_graphic_t (dev, ui_geo_graphic_t.symbol_e.NONE,
 			    x, y, wnd_width, wnd_height,
@@ -218,9 +217,8 @@ public class ui_console_t : ui_building_block_t
   public void
   print (string text)
   {
-    // A fresh object is locked on each call, so concurrent print calls are not excluded from one
-    // another.
-    lock (new object ()) {
+    // The output buffer is locked, so concurrent print calls are excluded from one another.
+    lock (out_buf) {
       out_buf.Append (text);
       // Trimming comes before the redraw so the output text never grows past the window.
       remove_line_if_full ();
@@ -646,9 +644,8 @@ public class ui_console_t : ui_building_block_t
   decl_cmd_func (string arg, IEnumerator con_vars)
   {
     int index = arg.IndexOf (',');
-    // A comma one place before the end leaves a one-character description and is rejected; a
-    // trailing comma still passes, giving an empty description.
-    if (index < 0 || index + 2 == arg.Length) {
+    // A trailing comma, which would give an empty description, is rejected.
+    if (index < 0 || index + 1 == arg.Length) {
       return "Invalid argument.";
     }
     string varname = arg.Substring (0, index).Trim ();

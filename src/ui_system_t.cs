@@ -81,7 +81,8 @@ public class ui_system_t
 
 	private	void			traverse(int xoff,int yoff,ui_tree_item_t item)
 							{
-								if (item==null) return;
+								// A hidden window is skipped with its children, as in hit testing.
+								if (item==null || item.wnd.is_hidden()) return;
 
 								// Offsets accumulate down the tree, so a child is drawn relative
 								// to its parent's absolute position; siblings later in the list
@@ -200,9 +201,9 @@ public class ui_system_t
 								// while another holds capture; only null releases it.
 								if (mouse_cap_wnd!=null && wnd==null) mouse_cap_wnd=null;
 								if (mouse_cap_wnd==null && wnd!=null) mouse_cap_wnd=wnd;
-								// Returns whether a window was passed, not whether capture was
-								// taken, so unset_mouse_capture always returns true.
-								return wnd!=null;
+								// Returns whether the window passed now holds capture; null gives
+								// false, so unset_mouse_capture always returns true.
+								return wnd!=null && mouse_cap_wnd==wnd;
 							}
 
 	public	bool			unset_mouse_capture()

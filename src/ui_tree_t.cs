@@ -66,11 +66,15 @@ public class ui_tree_t
 								else
 								{											
 									// SELF on a non-empty tree puts a new item in cur_item's
-									// place, but the neighbours still point at the old item.
+									// place, and the neighbours are pointed at it.
 									item.child=cur_item.child;
 									item.parent=cur_item.parent;
 									item.prev_sibling=cur_item.prev_sibling;
 									item.sibling=cur_item.sibling;
+									if (item.parent!=null && item.parent.child==cur_item) item.parent.child=item;
+									if (item.prev_sibling!=null) item.prev_sibling.sibling=item;
+									if (item.sibling!=null) item.sibling.prev_sibling=item;
+									for (ui_tree_item_t c=item.child;c!=null;c=c.sibling) c.parent=item;
 									// Replacing an item with no parent makes the new item the
 									// root.
 									if (cur_item.parent==null) root_item=item;
@@ -85,6 +89,7 @@ public class ui_tree_t
 								// The new child takes over cur_item's old children instead of
 								// becoming their sibling, and cur_item moves down to it.
 								item.child=cur_item.child;
+								for (ui_tree_item_t c=item.child;c!=null;c=c.sibling) c.parent=item;
 								cur_item.child=item;
 								cur_item=item;
 								break;				
@@ -93,7 +98,9 @@ public class ui_tree_t
 								item.sibling=cur_item;
 								item.prev_sibling=cur_item.prev_sibling;
 								item.parent=cur_item.parent;
-								item.child=cur_item.child;
+								item.child=null;
+								if (cur_item.prev_sibling!=null) cur_item.prev_sibling.sibling=item;
+								else if (cur_item.parent!=null) cur_item.parent.child=item;
 								cur_item.prev_sibling=item;
 								cur_item=item;							
 								break;
@@ -102,7 +109,8 @@ public class ui_tree_t
 								item.prev_sibling=cur_item;
 								item.sibling=cur_item.sibling;
 								item.parent=cur_item.parent;
-								item.child=cur_item.child;
+								item.child=null;
+								if (cur_item.sibling!=null) cur_item.sibling.prev_sibling=item;
 								cur_item.sibling=item;
 								cur_item=item;
 								break;

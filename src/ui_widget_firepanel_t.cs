@@ -68,9 +68,8 @@ public class ui_widget_firepanel_t : ui_building_block_t
 							else
 							if (type==ui_window_t.event_e.MOUSE_MOVE && move_area_active)
 							{
-								// Coordinates arrive relative to the captured handle, which moves
-								// with the panel; each step shifts the panel by the delta from the
-								// last event.
+								// The captured handle gets screen coordinates, so each step shifts
+								// the panel by the cursor's delta from the last event.
 								if (mouse_x!=-1)
 								panel_wnd.move(panel_wnd.get_x_position()+x-mouse_x,panel_wnd.get_y_position());
 								if (mouse_y!=-1)

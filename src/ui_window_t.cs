@@ -145,8 +145,7 @@ public class ui_window_t
 
 	public	bool				capture_mouse(ui_system_t ui_sys)
 								{
-									// Returns true whenever the system is passed this window, even
-									// if another window kept the capture.
+									// Returns false if another window kept the capture.
 									return ui_sys.set_mouse_capture(this);
 								}
 

@@ -42,7 +42,13 @@ namespace Microsoft.DirectX.Direct3D
 
 		public void SetCursorProperties(int hotspot_x, int hotspot_y, Surface image) { }
 
-		public void DrawUserPrimitives(PrimitiveType type, int count, object vertices) { }
+		public void DrawUserPrimitives(PrimitiveType type, int count, object vertices)
+		{
+			// Draws nothing, but refuses a count that needs more vertices than the array holds.
+			int needed = type == PrimitiveType.LineList ? count * 2 : type == PrimitiveType.LineStrip ? count + 1 : count + 2;
+			if (count > 0 && needed > ((Array)vertices).Length)
+				throw new ArgumentException("primitive count exceeds the vertex data");
+		}
 	}
 
 	public class CustomVertex

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Microsoft.DirectX.Direct3D;
 using Xunit;
@@ -102,6 +103,15 @@ public class ui_jobs
 		Assert.Equal("", click(menu_x, lowest_button_y));
 		key(Keys.Escape);
 		Assert.Equal("QUIT None 0 0 0 0", click(menu_x, lowest_button_y));
+
+		// Names are right-aligned; in a window away from the origin they stay at its right edge.
+		ui_window_t wnd = new ui_window_t();
+		wnd.move(100, 50);
+		wnd.resize(400, 100);
+		new ui_tree_t().insert_window(wnd, ui_tree_t.node_e.SELF);
+		System.Drawing.Rectangle r = ui.get_text_rectangle(wnd, 0, ui.text_align_e.RIGHT, ui.font_style_e.REGULAR,
+			ui.font_size_e.LARGE, 0, 0, "Jamie Doe", System.Drawing.Color.White);
+		Assert.Equal(500, r.Right);
 	}
 
 	[Fact]
@@ -241,5 +251,18 @@ public class ui_jobs
 		Assert.EndsWith("hello bob\n", console_output());
 		ui.con_print_line("from the host");
 		Assert.EndsWith("from the host\n", console_output());
+
+		// Host threads printing at once keep whole lines.
+		Exception failed = null;
+		ThreadStart print = () => {
+			try { for (int i = 0; i < 3000; i++) ui.con_print_line("line " + i); }
+			catch (Exception e) { failed = e; }
+		};
+		Thread other = new Thread(print);
+		other.Start();
+		print();
+		other.Join();
+		Assert.Null(failed);
+		Assert.Matches(@"^(line \d+\n)+$", console_output().Substring(console_output().IndexOf("line ")));
 	}
 }

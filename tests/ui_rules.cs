@@ -69,13 +69,25 @@ public class ui_rules
 		Assert.Equal("c 5 5", press(40, 40));
 		b.hide(true);
 		Assert.Equal("a 22 22", press(32, 32));
+		graphic_t child_graphic = new graphic_t();
+		c.add_graphic(child_graphic);
+		sys.render();
+		Assert.Equal(0, child_graphic.draws);
+	}
+
+	private class graphic_t : ui_graphic_t
+	{
+		public int draws;
+		public void draw(int x, int y) { draws++; }
+		public void highlight(bool onoff) { }
+		public bool test_pixel(int x, int y) { return true; }
 	}
 
 	[Fact]
 	public void mouse_capture_is_first_come_and_only_its_holder_releases_it()
 	{
 		Assert.True(b.capture_mouse(sys));
-		a.capture_mouse(sys);
+		Assert.False(a.capture_mouse(sys));
 		Assert.Equal("b 95 95", press(95, 95));
 		Assert.False(a.stop_capture_mouse(sys));
 		Assert.True(b.stop_capture_mouse(sys));
@@ -98,6 +110,45 @@ public class ui_rules
 		Assert.Same(b, a.item.prev_sibling.wnd);
 		Assert.Null(a.item.sibling);
 		Assert.Equal("a 22 22", press(32, 32));
+	}
+
+	[Fact]
+	public void inserted_windows_are_linked_both_ways()
+	{
+		ui_tree_t tree = new ui_tree_t();
+		ui_window_t[] w = new ui_window_t[11];
+		for (int i = 0; i < w.Length; i++) w[i] = window("", i, 0, 1, 1);
+		tree.insert_window(w[0], ui_tree_t.node_e.SELF);
+		tree.insert_window(w[1], ui_tree_t.node_e.CHILD);
+		tree.insert_window(w[2], ui_tree_t.node_e.CHILD);
+		tree.goto_item(ui_tree_t.node_e.PARENT);
+		tree.insert_window(w[3], ui_tree_t.node_e.NEXT_SIBLING);
+		tree.goto_item(ui_tree_t.node_e.PREV_SIBLING);
+		tree.insert_window(w[4], ui_tree_t.node_e.NEXT_SIBLING);
+		tree.insert_window(w[5], ui_tree_t.node_e.SELF);
+		tree.goto_item(ui_tree_t.node_e.PREV_SIBLING);
+		tree.insert_window(w[6], ui_tree_t.node_e.SELF);
+		Assert.Equal("0(6(2) 5 3)", walk(tree.get_root_item()));
+		tree.insert_window(w[7], ui_tree_t.node_e.PREV_SIBLING);
+		tree.insert_window(w[8], ui_tree_t.node_e.NEXT_SIBLING);
+		tree.insert_window(w[9], ui_tree_t.node_e.PREV_SIBLING);
+		tree.goto_item(ui_tree_t.node_e.PARENT);
+		tree.insert_window(w[10], ui_tree_t.node_e.CHILD);
+		Assert.Equal("0(10(7 9 8 6(2) 5 3))", walk(tree.get_root_item()));
+	}
+
+	// Lists the tree by window x, children in brackets, failing where a back link does not match.
+	private static string walk(ui_tree_item_t item)
+	{
+		List<string> children = new List<string>();
+		for (ui_tree_item_t c = item.child, prev = null; c != null; prev = c, c = c.sibling)
+		{
+			Assert.Same(item, c.parent);
+			Assert.Same(prev, c.prev_sibling);
+			children.Add(walk(c));
+		}
+		string x = item.wnd.get_x_position().ToString();
+		return children.Count == 0 ? x : x + "(" + string.Join(" ", children) + ")";
 	}
 
 	[Fact]
