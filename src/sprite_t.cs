@@ -6,8 +6,8 @@ using Microsoft.DirectX.Direct3D;
 public class sprite_t : ui_graphic_t
 {
     private string pict_path;
-    public Microsoft.DirectX.Direct3D.Texture sprite_pict;
-    public Microsoft.DirectX.Direct3D.Sprite sprite;
+    public Texture sprite_pict;
+    public Sprite sprite;
     private Rectangle sprite_size;
     private Vector3 pos;
     private Vector3 center;
@@ -20,13 +20,13 @@ public class sprite_t : ui_graphic_t
     public int col = 0;
     public int row = 0;
 
-    public sprite_t(Microsoft.DirectX.Direct3D.Device dev, string pict_path)
+    public sprite_t(Device dev, string pict_path)
     {
         this.pict_path = pict_path;
-        sprite_pict = Microsoft.DirectX.Direct3D.TextureLoader.FromFile(dev, pict_path);
-        using (Microsoft.DirectX.Direct3D.Surface surface = sprite_pict.GetSurfaceLevel(0))
+        sprite_pict = TextureLoader.FromFile(dev, pict_path);
+        using (Surface surface = sprite_pict.GetSurfaceLevel(0))
         {
-            Microsoft.DirectX.Direct3D.SurfaceDescription desc = surface.Description;
+            SurfaceDescription desc = surface.Description;
             sprite_size = new Rectangle(0, 0, desc.Width, desc.Height);
 
             center = new Vector3(desc.Width / 2, desc.Height / 2, 0);
@@ -34,37 +34,37 @@ public class sprite_t : ui_graphic_t
             row_size = desc.Height;
         }
 
-        sprite = new Microsoft.DirectX.Direct3D.Sprite(dev);
+        sprite = new Sprite(dev);
     }
 
-    public sprite_t(Microsoft.DirectX.Direct3D.Device dev, string pict_path, int col_size, int row_size)
+    public sprite_t(Device dev, string pict_path, int col_size, int row_size)
     {
         this.pict_path = pict_path;
         this.col_size = col_size;
         this.row_size = row_size;
 
-        sprite_pict = Microsoft.DirectX.Direct3D.TextureLoader.FromFile(dev, pict_path);
-        using (Microsoft.DirectX.Direct3D.Surface surface = sprite_pict.GetSurfaceLevel(0))
+        sprite_pict = TextureLoader.FromFile(dev, pict_path);
+        using (Surface surface = sprite_pict.GetSurfaceLevel(0))
         {
-            Microsoft.DirectX.Direct3D.SurfaceDescription desc = surface.Description;
+            SurfaceDescription desc = surface.Description;
             sprite_size = new Rectangle(0, 0, desc.Width, desc.Height);
 
             center = new Vector3(desc.Width / 2, desc.Height / 2, 0);
         }
 
-        sprite = new Microsoft.DirectX.Direct3D.Sprite(dev);
+        sprite = new Sprite(dev);
     }
 
-    public sprite_t(Microsoft.DirectX.Direct3D.Device dev, int col_size, int row_size)
+    public sprite_t(Device dev, int col_size, int row_size)
     {
         pict_path = null;
         this.col_size = col_size;
         this.row_size = row_size;
 
-        sprite_pict = new Microsoft.DirectX.Direct3D.Texture(dev, col_size, row_size,
-                                                             1, 0, Microsoft.DirectX.Direct3D.Format.A8R8G8B8,
-                                                             Microsoft.DirectX.Direct3D.Pool.Managed);
-        sprite = new Microsoft.DirectX.Direct3D.Sprite(dev);
+        sprite_pict = new Texture(dev, col_size, row_size,
+                                  1, 0, Format.A8R8G8B8,
+                                  Pool.Managed);
+        sprite = new Sprite(dev);
     }
 
     public void set_position(float x, float y)
@@ -112,7 +112,7 @@ public class sprite_t : ui_graphic_t
             Matrix.Scaling(x_factor, y_factor, 0) *
             Matrix.Translation(pos);
 
-        sprite.Begin(Microsoft.DirectX.Direct3D.SpriteFlags.AlphaBlend);
+        sprite.Begin(SpriteFlags.AlphaBlend);
 
         // Only the cell at (col, row) of the frame grid is drawn, e.g. col_size 64, col 1 gives
         // the source rectangle x = 64..127; center is half the whole texture, not half a cell.
@@ -130,10 +130,10 @@ public class sprite_t : ui_graphic_t
     /// </summary>
     public Color read_pixel(int x, int y)
     {
-        Microsoft.DirectX.Direct3D.SurfaceDescription desc = sprite_pict.GetLevelDescription(0);
+        SurfaceDescription desc = sprite_pict.GetLevelDescription(0);
         // The index assumes one int per pixel with rows packed at Width, which matches the
         // A8R8G8B8 layout.
-        int[] color = sprite_pict.LockRectangle(typeof(int), 0, Microsoft.DirectX.Direct3D.LockFlags.ReadOnly, desc.Width * desc.Height) as int[];
+        int[] color = sprite_pict.LockRectangle(typeof(int), 0, LockFlags.ReadOnly, desc.Width * desc.Height) as int[];
         sprite_pict.UnlockRectangle(0);
         return Color.FromArgb(color[x + desc.Width * y]);
     }
@@ -154,6 +154,6 @@ public class sprite_t : ui_graphic_t
     {
         // Any alpha other than zero counts as a hit, so fully transparent pixels let clicks pass
         // through.
-        return !(this.read_pixel(x, y).A == 0);
+        return read_pixel(x, y).A != 0;
     }
 }
