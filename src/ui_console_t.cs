@@ -715,7 +715,7 @@ public class ui_console_t : ui_building_block_t
       case Keys.Tab:
 	break;
       case Keys.Return:
-	char delimit = (char) ' ';
+	char delimit = ' ';
 
 	print_line (in_buf.ToString ());
 	// The old prompt must still be at the start of in_buf here; set_prompt_var only takes effect
@@ -760,51 +760,51 @@ public class ui_console_t : ui_building_block_t
 	}
 	char c;
 	if (k.KeyData == Keys.Space) {
-	  c = (char) ' ';
+	  c = ' ';
 	} else if (k.KeyCode >= Keys.A &&
 		   k.KeyCode <= Keys.Z) {
 	  // KeyValue for A-Z is the upper-case code; adding 32 gives lower case, for example 'A' 65
 	  // becomes 'a' 97.
-	  c = (char) (int) k.KeyValue;
+	  c = (char) k.KeyValue;
 	  if (! cap && ! k.Shift) {
-	    c = (char) (((int) c) + 32);
+	    c = (char) (c + 32);
 	  }
 	} else if (k.KeyCode == Keys.Oemcomma) {
-	  c = (char) ',';
+	  c = ',';
 	} else if (k.KeyCode == Keys.OemPeriod && (cap || k.Shift)) {
-	  c = (char) ':';
+	  c = ':';
 	} else if (k.KeyCode == Keys.OemPeriod) {
-	  c = (char) '.';
+	  c = '.';
 	} else if (k.KeyCode == Keys.D1 && (cap || k.Shift)) {
-	  c = (char) '!';
+	  c = '!';
 	} else if (k.KeyCode == Keys.D0 && (cap || k.Shift)) {
-	  c = (char) '=';
+	  c = '=';
 	} else if (k.KeyCode == Keys.Oemplus && (cap || k.Shift)) {
-	  c = (char) '*';
+	  c = '*';
 	} else if (k.KeyCode == Keys.Oemplus) {
-	  c = (char) '+';
+	  c = '+';
 	} else if (k.KeyCode == Keys.OemMinus && (cap || k.Shift)) {
-	  c = (char) '_';
+	  c = '_';
 	} else if (k.KeyCode == Keys.OemMinus) {
-	  c = (char) '-';
+	  c = '-';
 	} else if (k.KeyCode == Keys.OemQuestion && (cap || k.Shift)) {
-	  c = (char) '\'';
+	  c = '\'';
 	} else if (k.KeyCode == Keys.OemQuestion)
 	  {
-	    c = (char) '#';
+	    c = '#';
 	  } else if (k.KeyCode == Keys.OemBackslash && (cap || k.Shift)) {
-	  c = (char) '>';
+	  c = '>';
 	} else if (k.KeyCode == Keys.OemBackslash) {
-	  c = (char) '<';
+	  c = '<';
 	} else if (k.KeyCode == Keys.OemOpenBrackets && (cap || k.Shift)) {
-	  c = (char) '?';
+	  c = '?';
 	} else if (k.KeyCode == Keys.D8 && (cap || k.Shift)) {
-	  c = (char) '(';
+	  c = '(';
 	} else if (k.KeyCode == Keys.D9 && (cap || k.Shift)) {
-	  c = (char) ')';
+	  c = ')';
 	} else if (k.KeyCode >= Keys.D0 && k.KeyCode <= Keys.D9) {
 	  // For D0-D9 the KeyValue is the ASCII digit itself.
-	  c = (char) (int) k.KeyValue;
+	  c = (char) k.KeyValue;
 	} else
 	  break;
 
