@@ -206,7 +206,7 @@ public class ui_bar_t : ui_building_block_t
 		xx = 2;
 		yy = 2;
 		ui_geo_graphic_t gg1 = new ui_geo_graphic_t(dev, ui_geo_graphic_t.symbol_e.PLUS, xx, yy, hh, ww, outline_color, fill_color);
-		ui_button_t btn1 = new ui_button_t(xx, yy, ww, hh, 2, gg1, -1, -1, -1, on_zoomin_button_click);
+		ui_button_t btn1 = new ui_button_t(xx, yy, ww, hh, ui_button_t.BEHAVE_ANIMOVER, gg1, -1, -1, -1, on_zoomin_button_click);
 		tree.insert_window(btn1.get_root_item().wnd, ui_tree_t.node_e.CHILD);
 
 		// create zoomout button for the bar
@@ -215,7 +215,7 @@ public class ui_bar_t : ui_building_block_t
 		xx = xx + ww;
 		yy = 2;
 		ui_geo_graphic_t gg2 = new ui_geo_graphic_t(dev, ui_geo_graphic_t.symbol_e.MINUS, xx, yy, hh, ww, outline_color, fill_color);
-		ui_button_t btn2 = new ui_button_t(xx, yy, ww, hh, 2, gg2, -1, -1, -1, on_zoomout_button_click);
+		ui_button_t btn2 = new ui_button_t(xx, yy, ww, hh, ui_button_t.BEHAVE_ANIMOVER, gg2, -1, -1, -1, on_zoomout_button_click);
 		// The zoom-out and menu buttons are inserted as siblings of the zoom-in button, which is
 		// the bar's child.
 		tree.insert_window(btn2.get_root_item().wnd, ui_tree_t.node_e.NEXT_SIBLING);
@@ -226,7 +226,7 @@ public class ui_bar_t : ui_building_block_t
 		xx = width - 2 - ww;
 		yy = 2;
 		ui_geo_graphic_t gg3 = new ui_geo_graphic_t(dev, ui_geo_graphic_t.symbol_e.NONE, xx, yy, ww, hh, outline_color, fill_color);
-		ui_button_t btn3 = new ui_button_t(xx, yy, ww, hh, 2, gg3, -1, -1, -1, on_menu_buton_click);
+		ui_button_t btn3 = new ui_button_t(xx, yy, ww, hh, ui_button_t.BEHAVE_ANIMOVER, gg3, -1, -1, -1, on_menu_buton_click);
 		btn3.change_text(0, ui.text_align_e.CENTER, ui.font_style_e.BOLD, ui.font_size_e.MEDIUM, "Menü", c2);
 		tree.insert_window(btn3.get_root_item().wnd, ui_tree_t.node_e.NEXT_SIBLING);
 	}
