@@ -25,7 +25,6 @@ public class ui_geo_graphic_t : ui_graphic_t
 
 	public ui_geo_graphic_t(Device dev, symbol_e sym, int x, int y, int width, int height, int outline_color, int fill_color)
 	{
-		Color c;
 		Color cc;
 		int temp_r, temp_g, temp_b;
 
@@ -34,7 +33,6 @@ public class ui_geo_graphic_t : ui_graphic_t
 		sym_verts = new CustomVertex.TransformedColored[4];
 		verts = new CustomVertex.TransformedColored[5];
 		verts2 = new CustomVertex.TransformedColored[4];
-		c = Color.FromArgb(outline_color);
 		cc = Color.FromArgb(fill_color);
 		temp_r = cc.R + 77;
 		temp_g = cc.G + 77;
@@ -42,7 +40,7 @@ public class ui_geo_graphic_t : ui_graphic_t
 		// The highlight fill brightens each channel by 77 and clamps it at 255, e.g. 200 becomes
 		// 255 and 100 becomes 177; alpha is kept.
 		cc = Color.FromArgb(cc.A, temp_r > 255 ? 255 : temp_r, temp_g > 255 ? 255 : temp_g, temp_b > 255 ? 255 : temp_b);
-		set_colors(outline_color, fill_color, c.ToArgb(), cc.ToArgb());
+		set_colors(outline_color, fill_color, outline_color, cc.ToArgb());
 		set_vertex_colors(this.outline_color, this.fill_color);
 		resize(x, y, width, height);
 	}
@@ -104,34 +102,34 @@ public class ui_geo_graphic_t : ui_graphic_t
 	}
 	public void draw(int x, int y)
 	{
-		Cull sav0;
-		bool sav1;
-		ColorSource sav2;
-		bool sav3;
-		Blend sav4, sav5;
-		VertexFormats sav6;
+		Cull old_cull_mode;
+		bool old_z_write;
+		ColorSource old_material_source;
+		bool old_alpha_blend;
+		Blend old_src_blend, old_dest_blend;
+		VertexFormats old_vertex_format;
 		
 		// Every render state changed here is saved and then restored after drawing, so other
 		// graphics sharing the device are unaffected.
-		sav0 = dev.RenderState.CullMode; dev.RenderState.CullMode = Cull.None;
-		sav1 = dev.RenderState.ZBufferWriteEnable; dev.RenderState.ZBufferWriteEnable = false;
-		sav2 = dev.RenderState.DiffuseMaterialSource; dev.RenderState.DiffuseMaterialSource = ColorSource.Color1;
-		sav3 = dev.RenderState.AlphaBlendEnable; dev.RenderState.AlphaBlendEnable = true;
-		sav4 = dev.RenderState.SourceBlend; dev.RenderState.SourceBlend = Blend.SourceAlpha;
-		sav5 = dev.RenderState.DestinationBlend; dev.RenderState.DestinationBlend = Blend.InvSourceAlpha;
-		sav6 = dev.VertexFormat; dev.VertexFormat = CustomVertex.TransformedColored.Format;
+		old_cull_mode = dev.RenderState.CullMode; dev.RenderState.CullMode = Cull.None;
+		old_z_write = dev.RenderState.ZBufferWriteEnable; dev.RenderState.ZBufferWriteEnable = false;
+		old_material_source = dev.RenderState.DiffuseMaterialSource; dev.RenderState.DiffuseMaterialSource = ColorSource.Color1;
+		old_alpha_blend = dev.RenderState.AlphaBlendEnable; dev.RenderState.AlphaBlendEnable = true;
+		old_src_blend = dev.RenderState.SourceBlend; dev.RenderState.SourceBlend = Blend.SourceAlpha;
+		old_dest_blend = dev.RenderState.DestinationBlend; dev.RenderState.DestinationBlend = Blend.InvSourceAlpha;
+		old_vertex_format = dev.VertexFormat; dev.VertexFormat = CustomVertex.TransformedColored.Format;
 		// The fill is drawn first so the outline and the symbol are drawn over it.
 		dev.DrawUserPrimitives(PrimitiveType.TriangleStrip, 2, verts2);
 		dev.DrawUserPrimitives(PrimitiveType.LineStrip, 4, verts);
 		// With NONE, the primitive count is 0.
 		dev.DrawUserPrimitives(PrimitiveType.LineList, num_sym_lines, sym_verts);
-		dev.RenderState.CullMode = sav0;
-		dev.RenderState.ZBufferWriteEnable = sav1;
-		dev.RenderState.DiffuseMaterialSource = sav2;
-		dev.RenderState.AlphaBlendEnable = sav3;
-		dev.RenderState.SourceBlend = sav4;
-		dev.RenderState.DestinationBlend = sav5;
-		dev.VertexFormat = sav6;
+		dev.RenderState.CullMode = old_cull_mode;
+		dev.RenderState.ZBufferWriteEnable = old_z_write;
+		dev.RenderState.DiffuseMaterialSource = old_material_source;
+		dev.RenderState.AlphaBlendEnable = old_alpha_blend;
+		dev.RenderState.SourceBlend = old_src_blend;
+		dev.RenderState.DestinationBlend = old_dest_blend;
+		dev.VertexFormat = old_vertex_format;
 	}
 	public bool test_pixel(int x, int y)
 	{
@@ -180,7 +178,7 @@ public class ui_bar_t : ui_building_block_t
 	private const int y = 0;
 	private ui_geo_graphic_t g = null;
 
-	public ui_bar_t(Device dev, int width, int height, ui_building_block_t.ui_event_callback_t on_zoomin_button_click, ui_building_block_t.ui_event_callback_t on_zoomout_button_click, ui_building_block_t.ui_event_callback_t on_menu_buton_click)
+	public ui_bar_t(Device dev, int width, int height, ui_building_block_t.ui_event_callback_t on_zoomin_button_click, ui_building_block_t.ui_event_callback_t on_zoomout_button_click, ui_building_block_t.ui_event_callback_t on_menu_button_click)
 	{
 		Color c2;
 		int outline_color, fill_color;
@@ -221,12 +219,12 @@ public class ui_bar_t : ui_building_block_t
 		tree.insert_window(btn2.get_root_item().wnd, ui_tree_t.node_e.NEXT_SIBLING);
 
 		// create nap menu button for the bar
-		ww = hh = (3 * (height - 4));
+		ww = 3 * (height - 4);
 		hh = height - 4;
 		xx = width - 2 - ww;
 		yy = 2;
 		ui_geo_graphic_t gg3 = new ui_geo_graphic_t(dev, ui_geo_graphic_t.symbol_e.NONE, xx, yy, ww, hh, outline_color, fill_color);
-		ui_button_t btn3 = new ui_button_t(xx, yy, ww, hh, ui_button_t.BEHAVE_ANIMOVER, gg3, -1, -1, -1, on_menu_buton_click);
+		ui_button_t btn3 = new ui_button_t(xx, yy, ww, hh, ui_button_t.BEHAVE_ANIMOVER, gg3, -1, -1, -1, on_menu_button_click);
 		btn3.change_text(0, ui.text_align_e.CENTER, ui.font_style_e.BOLD, ui.font_size_e.MEDIUM, "Menü", c2);
 		tree.insert_window(btn3.get_root_item().wnd, ui_tree_t.node_e.NEXT_SIBLING);
 	}
