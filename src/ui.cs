@@ -940,11 +940,9 @@ public sealed class ui{
 			string text,
 			Color c){
 		
-		Rectangle outRect = new Rectangle(0,0,0,0);
+		Rectangle out_rect = new Rectangle(0,0,0,0);
 		Rectangle text_rect;
-		Direct3D.Font f = null;
-		
-		f = select_font(style,size);
+		Direct3D.Font f = select_font(style,size);
 		
 		compute_output_rectangle(
 				wnd,
@@ -956,7 +954,7 @@ public sealed class ui{
 				text,
 				draw_fmt,
 				c,
-				ref outRect);
+				ref out_rect);
 		
 		text_rect = f.MeasureString(
 				null,
@@ -965,10 +963,10 @@ public sealed class ui{
 				c);
 		// The position comes from the alignment computation, the size from the measured text
 		// instead of the available area.
-		outRect.Width = text_rect.Width;
-		outRect.Height = text_rect.Height;
+		out_rect.Width = text_rect.Width;
+		out_rect.Height = text_rect.Height;
 		
-		return outRect;
+		return out_rect;
 	}
 
 	/* Draws the given text in the specified style, size and color at the specified position relative to the given window. */
@@ -984,9 +982,7 @@ public sealed class ui{
 			string text,
 			Color c){
 		
-		Direct3D.Font f = null;
-		
-		f = select_font(style,size);
+		Direct3D.Font f = select_font(style,size);
 		
 
 		
