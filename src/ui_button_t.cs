@@ -55,7 +55,7 @@ public class ui_button_t : ui_building_block_t
 							this.behave=behave;
 						}
 
-	// NOTE: to align text vertically, specify text_align_e.MIDDLE as a text align (to ui.draw_text()) and specify Y coordinate of 
+	// NOTE: to align text vertically, specify text_align_e.CENTER_VERT as a text align (to ui.draw_text()) and specify Y coordinate of 
 	//			of zero.
 	public	void		change_text(int margin,ui.text_align_e align,ui.font_style_e style,ui.font_size_e size,string text,Color c)
 						{

@@ -36,7 +36,7 @@ internal class ui_minimap_t : ui_building_block_t
 		wnd = new ui_window_t();
 		wnd.move(x, y);
 		wnd.resize(width, height);
-		wnd.ev_callback = new ui_window_t.event_callback(null_handler);
+		wnd.ev_callback = new ui_window_t.event_callback(minimap_handler);
 		tree.insert_window(wnd, ui_tree_t.node_e.SELF);
 		wnd.add_graphic(sprite);
 		wnd.enable_pixel_test(true);
@@ -44,7 +44,7 @@ internal class ui_minimap_t : ui_building_block_t
 		map_sprite = new sprite_t(dev, width, height);
 		// The single locked rectangle is read as 65536 ints, one per pixel of the 256x256 sprite,
 		// so the loops index it as i + j * width.
-		res = (int[])(map_sprite.sprite_pict).LockRectangle(typeof(int), 0, 0, new int[]{65536});
+		res = (int[])map_sprite.sprite_pict.LockRectangle(typeof(int), 0, 0, new int[]{65536});
 		for (i = 0; i < width; i++)
 		{
 			for (j = 0; j < height; j++)
@@ -83,7 +83,7 @@ internal class ui_minimap_t : ui_building_block_t
 	// event handlers ==========================================================
 
 	// top eventok a szulo a gyereknek adja
-	private void null_handler(ui_system_t ui_sys, ui_window_t.event_e type, int x, int y, KeyEventArgs k)
+	private void minimap_handler(ui_system_t ui_sys, ui_window_t.event_e type, int x, int y, KeyEventArgs k)
 	{
 		switch (type)
 		{

@@ -19,14 +19,14 @@ class ui_unit_control_t : ui_building_block_t
 							wnd.move(x,y);
 							wnd.resize(width,height);
 							wnd.ev_callback=null_handler;
-							// The bar's window is the tree root; its pixel test means clicks on
+							// The panel's window is the tree root; its pixel test means clicks on
 							// transparent parts of the sprite fall to windows beneath.
 							tree.insert_window(wnd,ui_tree_t.node_e.SELF);
 							wnd.add_graphic(sprite);
 							wnd.enable_pixel_test(true);
 
 							// Buttons sit in a row 10 pixels apart, at x 144, 186 and 228, all at
-							// y 142 inside the bar.
+							// y 142 inside the panel.
 							int btn_x=144,btn_y=142;
 							int margin=10;
 							int width_=32,height_=32;
